@@ -37,9 +37,9 @@ namespace Sellerix.ByteParser.Generator
 
             if (syntaxNode is BaseTypeDeclarationSyntax baseType)
             {
-                // Only types declared directly inside a block namespace are grouped; nested types
-                // and those in file-scoped or global namespaces are skipped.
-                if (syntaxNode.Parent is NamespaceDeclarationSyntax ns)
+                // Only types declared directly inside a block or file-scoped namespace are grouped;
+                // nested types and those in the global namespace are skipped.
+                if (syntaxNode.Parent is BaseNamespaceDeclarationSyntax ns)
                 {
                     // Trivia is stripped so the same namespace written with different spacing or
                     // comments maps to one key.

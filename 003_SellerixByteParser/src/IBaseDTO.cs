@@ -1,0 +1,9 @@
+namespace Sellerix.ByteParser
+{
+    /// <summary>
+    /// Marks a DTO type; InjectDataTypes with a namespace takes the types there that implement it.
+    /// </summary>
+    public interface IBaseDTO
+    {
+    }
+}
