@@ -34,16 +34,13 @@ namespace Sellerix.ByteParser.Generator
             ConctructorToProperties = Array.Empty<int>();
             if (!(constructors.Any(c => c.Parameters.Length == 0) && properties.All(p => p.SetMethod != null)))
             {
-                var constructor = constructors
-                    .Where(c => c.Parameters.All(a => properties.Any(p => string.Equals(p.Name, a.Name, StringComparison.OrdinalIgnoreCase))))
-                    .OrderByDescending(c => c.Parameters.Length)
-                    .FirstOrDefault();
-                if (constructor != null)
-                {
-                    ConctructorToProperties = constructor.Parameters
+                ConctructorToProperties = constructors
+                    .Select(c => c.Parameters
                         .Select(a => Array.FindIndex(properties, p => string.Equals(p.Name, a.Name, StringComparison.OrdinalIgnoreCase)))
-                        .ToArray();
-                }
+                        .ToArray())
+                    .Where(mapping => !mapping.Contains(-1))
+                    .OrderByDescending(mapping => mapping.Length)
+                    .FirstOrDefault() ?? ConctructorToProperties;
             }
 
             Properties = properties
