@@ -80,6 +80,7 @@ namespace Sellerix.ByteParser.Tests
 
             Assert.Equal("150,EUR", MoneyDataType.Instance.ToViewString(money));
             Assert.Equal(money, MoneyDataType.Instance.CustomParse("150,EUR"));
+            Assert.Equal(new Money { Cents = 150, Currency = "" }, MoneyDataType.Instance.CustomParse("150,"));
             Assert.Equal(",", MoneyDataType.Instance.ToViewStringSeparator);
         }
 

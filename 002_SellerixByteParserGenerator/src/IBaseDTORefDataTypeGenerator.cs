@@ -22,6 +22,8 @@ namespace Sellerix.ByteParser.Generator
                 // Fields are written to a pooled inner writer first so the payload length is known
                 // before anything reaches the outer stream; the length prefix depends on that.
                 fileWriter.WriteLine("var innerWriter = BinaryWriterStreamPool.Instance.GetObject();");
+                fileWriter.WriteLine("try");
+                fileWriter.WriteLine("{");
                 for (int i = 0; i < properties.Length; i++)
                 {
                     var property = properties[i];
@@ -50,8 +52,8 @@ namespace Sellerix.ByteParser.Generator
                         fileWriter.WriteLine($"    {datatypesNames[i]}.WriteData(innerWriter.BinaryWriter, local{i});");
                         fileWriter.WriteLine("}");
                         fileWriter.WriteLine("else");
-                        // A required reference that is null throws before the mask is written, but
-                        // after the innerWriter has been taken from the pool.
+                        // A required reference that is null throws before the mask is written; the
+                        // finally below returns the innerWriter to the pool.
                         if (property.IsRequired && !property.PropertySymbol.Type.IsValueType)
                             fileWriter.WriteLine($@"    throw new Exception(""Type: '{typeInfo.TypeSymbol.Name}', property: '{property.PropertySymbol.Name}' is required and must have a value."");");
                         else
@@ -63,7 +65,11 @@ namespace Sellerix.ByteParser.Generator
                 fileWriter.WriteLine("DataTypeMask.WriteMask(writer, mask);");
                 fileWriter.WriteLine("DataTypesSize.WriteSize(writer, (int)innerWriter.Length);");
                 fileWriter.WriteLine("innerWriter.WriteTo(writer.BaseStream);");
-                fileWriter.WriteLine("BinaryWriterStreamPool.Instance.PutObject(innerWriter);");
+                fileWriter.WriteLine("}");
+                fileWriter.WriteLine("finally");
+                fileWriter.WriteLine("{");
+                fileWriter.WriteLine("    BinaryWriterStreamPool.Instance.PutObject(innerWriter);");
+                fileWriter.WriteLine("}");
             }
             else
             {

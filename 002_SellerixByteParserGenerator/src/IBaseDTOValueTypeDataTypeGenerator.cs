@@ -134,9 +134,9 @@ namespace Sellerix.ByteParser.Generator
             var properties = typeInfo.Properties;
             if (properties.Length > 0)
             {
-                // RemoveEmptyEntries drops empty fields, so an empty value shifts later fields to
-                // lower indexes; fewer fields than properties makes strings[i] throw.
-                fileWriter.WriteLine("var strings = value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);");
+                // Empty fields are kept, so each field stays at its property's index; fewer fields
+                // than properties makes strings[i] throw.
+                fileWriter.WriteLine("var strings = value.Split(new[] { ',' }, StringSplitOptions.None);");
                 for (int i = 0; i < properties.Length; i++)
                 {
                     fileWriter.WriteLine($"var local{i} = {datatypesNames[i]}.CustomParse(strings[{i}]);");
