@@ -22,8 +22,7 @@ namespace Sellerix.ByteParser.Generator
                 // Fields are written to a pooled inner writer first so the payload length is known
                 // before anything reaches the outer stream; the length prefix depends on that.
                 fileWriter.WriteLine("var innerWriter = BinaryWriterStreamPool.Instance.GetObject();");
-                fileWriter.WriteLine("try");
-                fileWriter.WriteLine("{");
+                fileWriter.BeginMethod("try");
                 for (int i = 0; i < properties.Length; i++)
                 {
                     var property = properties[i];
@@ -65,11 +64,10 @@ namespace Sellerix.ByteParser.Generator
                 fileWriter.WriteLine("DataTypeMask.WriteMask(writer, mask);");
                 fileWriter.WriteLine("DataTypesSize.WriteSize(writer, (int)innerWriter.Length);");
                 fileWriter.WriteLine("innerWriter.WriteTo(writer.BaseStream);");
-                fileWriter.WriteLine("}");
-                fileWriter.WriteLine("finally");
-                fileWriter.WriteLine("{");
-                fileWriter.WriteLine("    BinaryWriterStreamPool.Instance.PutObject(innerWriter);");
-                fileWriter.WriteLine("}");
+                fileWriter.EndMethod();
+                fileWriter.BeginMethod("finally");
+                fileWriter.WriteLine("BinaryWriterStreamPool.Instance.PutObject(innerWriter);");
+                fileWriter.EndMethod();
             }
             else
             {
