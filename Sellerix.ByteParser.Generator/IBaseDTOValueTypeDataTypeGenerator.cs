@@ -1,5 +1,4 @@
 using System;
-using Microsoft.CodeAnalysis;
 
 namespace Sellerix.ByteParser.Generator
 {
@@ -29,7 +28,7 @@ namespace Sellerix.ByteParser.Generator
         /// </summary>
         protected override void WriteWriteDataMethod(DTOTypeInfo typeInfo, FileWriter fileWriter, string[] datatypesNames)
         {
-            fileWriter.BeginMethod($"public override void WriteData(BinaryWriter writer, {((ISymbol)typeInfo.TypeSymbol).Name} data)");
+            fileWriter.BeginMethod($"public override void WriteData(BinaryWriter writer, {typeInfo.TypeSymbol.Name} data)");
             var properties = typeInfo.Properties;
             if (properties.Length > 0)
             {
@@ -39,13 +38,13 @@ namespace Sellerix.ByteParser.Generator
                 for (int i = 0; i < properties.Length; i++)
                 {
                     var property = properties[i];
-                    fileWriter.WriteLine($"var local{i} = data.{((ISymbol)property.PropertySymbol).Name};");
+                    fileWriter.WriteLine($"var local{i} = data.{property.PropertySymbol.Name};");
                     // Only reference-typed properties get the null check; value types cannot be
                     // null.
                     if (!property.PropertySymbol.Type.IsValueType)
                     {
                         fileWriter.WriteLine($"if(local{i} is null)");
-                        fileWriter.WriteLine($"    throw new Exception(\"Type: \'{((ISymbol)typeInfo.TypeSymbol).Name}\', property: \'{((ISymbol)property.PropertySymbol).Name}\' is required and must have a value.\");");
+                        fileWriter.WriteLine($"    throw new Exception(\"Type: \'{typeInfo.TypeSymbol.Name}\', property: \'{property.PropertySymbol.Name}\' is required and must have a value.\");");
                     }
                 }
 
@@ -61,7 +60,7 @@ namespace Sellerix.ByteParser.Generator
         {
             // Every property is read into a local first, in stream order, because the constructor
             // may take them in a different order than they were written.
-            fileWriter.BeginMethod($"protected override {((ISymbol)typeInfo.TypeSymbol).Name} Read(BinaryReader reader)");
+            fileWriter.BeginMethod($"protected override {typeInfo.TypeSymbol.Name} Read(BinaryReader reader)");
             var properties = typeInfo.Properties;
             if (properties.Length > 0)
             {
@@ -74,12 +73,12 @@ namespace Sellerix.ByteParser.Generator
                 // which needs settable properties.
                 if (typeInfo.ConctructorToProperties.Length == 0)
                 {
-                    fileWriter.WriteLine($"return new {((ISymbol)typeInfo.TypeSymbol).Name}");
+                    fileWriter.WriteLine($"return new {typeInfo.TypeSymbol.Name}");
                     fileWriter.WriteLine("{");
                     for (int i = 0; i < properties.Length; i++)
                     {
                         var property = properties[i];
-                        fileWriter.WriteLine($"    {((ISymbol)property.PropertySymbol).Name} = local{i},");
+                        fileWriter.WriteLine($"    {property.PropertySymbol.Name} = local{i},");
                     }
                     fileWriter.WriteLine("};");
                 }
@@ -87,7 +86,7 @@ namespace Sellerix.ByteParser.Generator
                 {
                     // Each mapping entry holds a property index, so mapping {2, 0, 1} emits new
                     // T(local2, local0, local1).
-                    fileWriter.Write($"return new {((ISymbol)typeInfo.TypeSymbol).Name}(");
+                    fileWriter.Write($"return new {typeInfo.TypeSymbol.Name}(");
                     for (int i = 0; i < typeInfo.ConctructorToProperties.Length - 1; i++)
                     {
                         fileWriter.Write($"local{typeInfo.ConctructorToProperties[i]}, ");
@@ -99,14 +98,14 @@ namespace Sellerix.ByteParser.Generator
             {
                 // A type with no properties reads no bytes and is built through its parameterless
                 // constructor.
-                fileWriter.WriteLine($"return new {((ISymbol)typeInfo.TypeSymbol).Name}();");
+                fileWriter.WriteLine($"return new {typeInfo.TypeSymbol.Name}();");
             }
             fileWriter.EndMethod();
         }
 
         protected override void WriteToViewString(DTOTypeInfo typeInfo, FileWriter fileWriter, string[] datatypesNames)
         {
-            fileWriter.BeginMethod($"public override string ToViewString({((ISymbol)typeInfo.TypeSymbol).Name} data)");
+            fileWriter.BeginMethod($"public override string ToViewString({typeInfo.TypeSymbol.Name} data)");
             var properties = typeInfo.Properties;
             if (properties.Length > 0)
             {
@@ -115,11 +114,11 @@ namespace Sellerix.ByteParser.Generator
                 fileWriter.Write("return $\"");
                 for (int i = 0; i < properties.Length - 1; i++)
                 {
-                    fileWriter.Write("{" + datatypesNames[i] + ".ToViewString(data." + ((ISymbol)properties[i].PropertySymbol).Name + ")},");
+                    fileWriter.Write("{" + datatypesNames[i] + ".ToViewString(data." + properties[i].PropertySymbol.Name + ")},");
                 }
                 // The last entry of datatypesNames is taken as the last property's serializer,
                 // which holds only while both arrays have the same length.
-                fileWriter.WriteLine("{" + datatypesNames[datatypesNames.Length - 1] + ".ToViewString(data." + ((ISymbol)properties[properties.Length - 1].PropertySymbol).Name + ")}\";");
+                fileWriter.WriteLine("{" + datatypesNames[datatypesNames.Length - 1] + ".ToViewString(data." + properties[properties.Length - 1].PropertySymbol.Name + ")}\";");
             }
             else
             {
@@ -130,7 +129,7 @@ namespace Sellerix.ByteParser.Generator
 
         protected override void WriteCustomParse(DTOTypeInfo typeInfo, FileWriter fileWriter, string[] datatypesNames)
         {
-            fileWriter.BeginMethod($"public override {((ISymbol)typeInfo.TypeSymbol).Name} CustomParse(string value)");
+            fileWriter.BeginMethod($"public override {typeInfo.TypeSymbol.Name} CustomParse(string value)");
             var properties = typeInfo.Properties;
             if (properties.Length > 0)
             {
@@ -144,18 +143,18 @@ namespace Sellerix.ByteParser.Generator
 
                 if (typeInfo.ConctructorToProperties.Length == 0)
                 {
-                    fileWriter.WriteLine($"return new {((ISymbol)typeInfo.TypeSymbol).Name}");
+                    fileWriter.WriteLine($"return new {typeInfo.TypeSymbol.Name}");
                     fileWriter.WriteLine("{");
                     for (int i = 0; i < properties.Length; i++)
                     {
                         var property = properties[i];
-                        fileWriter.WriteLine($"    {((ISymbol)property.PropertySymbol).Name} = local{i},");
+                        fileWriter.WriteLine($"    {property.PropertySymbol.Name} = local{i},");
                     }
                     fileWriter.WriteLine("};");
                 }
                 else
                 {
-                    fileWriter.Write($"return new {((ISymbol)typeInfo.TypeSymbol).Name}(");
+                    fileWriter.Write($"return new {typeInfo.TypeSymbol.Name}(");
                     for (int i = 0; i < typeInfo.ConctructorToProperties.Length - 1; i++)
                     {
                         fileWriter.Write($"local{typeInfo.ConctructorToProperties[i]}, ");
@@ -165,7 +164,7 @@ namespace Sellerix.ByteParser.Generator
             }
             else
             {
-                fileWriter.WriteLine($"return new {((ISymbol)typeInfo.TypeSymbol).Name}();");
+                fileWriter.WriteLine($"return new {typeInfo.TypeSymbol.Name}();");
             }
             fileWriter.EndMethod();
         }
