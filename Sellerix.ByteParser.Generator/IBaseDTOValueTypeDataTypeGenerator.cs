@@ -15,11 +15,7 @@ namespace Sellerix.ByteParser.Generator
 
         protected override string[] GetImplementadInterfaces()
         {
-            string[] interfaces = new string[]
-            {
-                "IBaseDTOValueDataType",
-            };
-            return interfaces;
+            return new[] { "IBaseDTOValueDataType" };
         }
 
         /// <summary>
@@ -44,7 +40,7 @@ namespace Sellerix.ByteParser.Generator
                     if (!property.PropertySymbol.Type.IsValueType)
                     {
                         fileWriter.WriteLine($"if(local{i} is null)");
-                        fileWriter.WriteLine($"    throw new Exception(\"Type: \'{typeInfo.TypeSymbol.Name}\', property: \'{property.PropertySymbol.Name}\' is required and must have a value.\");");
+                        fileWriter.WriteLine($"    throw new Exception(\"Type: '{typeInfo.TypeSymbol.Name}', property: '{property.PropertySymbol.Name}' is required and must have a value.\");");
                     }
                 }
 
