@@ -26,9 +26,9 @@ namespace Sellerix.ByteParser.Generator
             {
                 // Only parameterless methods without a block body are kept, which covers abstract,
                 // extern and partial declarations and expression-bodied ones.
-                if (methodDeclaration.ParameterList is ParameterListSyntax lst)
+                if (methodDeclaration.ParameterList is ParameterListSyntax parameterList)
                 {
-                    if (lst.Parameters.Count == 0 && methodDeclaration.Body == null)
+                    if (parameterList.Parameters.Count == 0 && methodDeclaration.Body == null)
                     {
                         Methods.Add(methodDeclaration);
                     }
@@ -44,9 +44,9 @@ namespace Sellerix.ByteParser.Generator
                     // Trivia is stripped so the same namespace written with different spacing or
                     // comments maps to one key.
                     string namespaceName = ns.Name.WithoutTrivia().ToFullString();
-                    if (TypesInNamespaces.TryGetValue(namespaceName, out var e))
+                    if (TypesInNamespaces.TryGetValue(namespaceName, out var types))
                     {
-                        e.Add(baseType);
+                        types.Add(baseType);
                     }
                     else
                     {
