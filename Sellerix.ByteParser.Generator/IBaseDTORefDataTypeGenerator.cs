@@ -1,5 +1,3 @@
-using System;
-
 using Microsoft.CodeAnalysis;
 
 namespace Sellerix.ByteParser.Generator

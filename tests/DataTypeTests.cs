@@ -30,7 +30,7 @@ namespace Sellerix.ByteParser.Tests
             var second = OrderDataType.Instance.ReadData(reader);
             Assert.Equal(bytes.Length, reader.BaseStream.Position);
             Assert.Equal(("A1", 3, Status.Paid, 150L, "EUR", "gift"), (first.Id, first.Count, first.Status, first.Total.Cents, first.Total.Currency, first.Note));
-            Assert.Equal(("B2", 0, (Status)0, default(Money), (string?)null), (second.Id, second.Count, second.Status, second.Total, second.Note));
+            Assert.Equal(("B2", 0, (Status)0, default(Money), null), (second.Id, second.Count, second.Status, second.Total, second.Note));
         }
 
         [Fact]
